@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -29,7 +30,9 @@ public class GameTests : Session
         Assert.InRange(arrows.Count, 1, 3);
         Assert.DoesNotContain(Screen, line => line.EndsWith("alpha 0.4"));
         Play("wait 20");
-        Assert.Equal(arrows.Count, Screen.Count(line => line.EndsWith("alpha 0.4")));
+        // Each clone stands where its arrow does, moved from player one (-9, 0) to player two (9, 0).
+        var clones = Screen.Where(line => line.EndsWith("alpha 0.4")).Select(line => Regex.Replace(line.Replace("(Clone)", ""), @"at \((\S+),", m => "at (" + (float.Parse(m.Groups[1].Value) - 18) + ","));
+        Assert.Equal(Screen.Where(line => line.Contains("arrow(Clone) at (-")).Select(line => line.Replace("(Clone)", "") + ", alpha 0.4"), clones);
         Assert.Contains("PlayerTwo at (9, 0): " + Type + " 0", Screen);
         Assert.Contains("PlayerOnePanel: active True", Screen);
         Assert.Contains("PlayerTwoPanel: active False", Screen);
@@ -109,6 +112,7 @@ public class GameTests : Session
             Assert.Equal(1, Game.Difficulty);
             PlayRound();
             Play("");
+            Assert.DoesNotContain(Screen, line => line.StartsWith("LostPlayer"));
             Assert.InRange(Game.TimeSlider.value, 99.8f, 100f);
             Assert.Equal(Type + " missing piece(Clone)", Find("PlayerOneController").transform.GetChild(0).gameObject.name);
         }
