@@ -126,7 +126,11 @@ namespace UnityEngine
         private static void Call(MonoBehaviour behaviour, string method)
         {
             var info = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Try(() => info?.Invoke(behaviour, null) == null);
+            Try(() =>
+            {
+                info?.Invoke(behaviour, null);
+                return true;
+            });
         }
 
         // As in the engine, a script's exception is logged and the loop goes on; a coroutine that
