@@ -130,7 +130,6 @@ public static class Program
         game.GameOverScreenLostPlayer = Child("LostPlayer", game.GameOverScreen).AddComponent<Text>();
         game.GameOverScreenScore = Child("Score", game.GameOverScreen).AddComponent<Text>();
         game.TimeSlider = new GameObject("Time").AddComponent<Slider>();
-        game.TimeSlider.maxValue = 100;
         game.TimeSlider.value = 100;
         game.RoundEndSound = new AudioClip { name = "round end" };
     }

@@ -407,14 +407,6 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float minValue;
-        public float maxValue = 1f;
-        private float current;
-
-        public float value
-        {
-            get { return current; }
-            set { current = Math.Clamp(value, minValue, maxValue); }
-        }
+        public float value;
     }
 }
