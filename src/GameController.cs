@@ -219,6 +219,9 @@ public class GameController : MonoBehaviour
         GameOverScreenScore.text = "You repaired " + _repairedObjects.ToString() + " objects.";
 
         _isGameOver = true;
+        // Neither player takes keys under the game over screen.
+        _playerOneController.IsPlayerOneActive = false;
+        _playerTwoController.IsPlayerTwoActive = false;
     }
 
     private void Start()

@@ -16,9 +16,8 @@ public class MusicController : MonoBehaviour
         }
         else
         {
-            // Destroy(this) removes only this component; the duplicate's GameObject and its audio
-            // stay in the scene.
-            Destroy(this);
+            // The duplicate's whole object goes, so its audio does not play over the kept one.
+            Destroy(gameObject);
         }
     }
 
