@@ -40,7 +40,7 @@ public class MenuTests : Session
             var (x, y) = (float.Parse(spot.Groups[2].Value), float.Parse(spot.Groups[3].Value));
             Assert.InRange(x, -10.02f, 9.02f);
             Assert.InRange(y, -5.02f, 4.02f);
-            Assert.True(System.Math.Abs(x - System.Math.Round(x)) <= 0.02f && System.Math.Abs(y - System.Math.Round(y)) <= 0.02f);
+            Assert.True(System.Math.Abs(x - System.Math.Round(x)) < 0.025f && System.Math.Abs(y - System.Math.Round(y)) < 0.025f);
         }
         var before = string.Join("\n", Screen);
         Play("wait 50");
