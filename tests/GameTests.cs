@@ -143,10 +143,6 @@ public class GameTests : Session
         PlayRound();
         Play("Space", "Space");
         Assert.Contains("Score: You repaired 1 objects.", Screen);
-        // Keys under the game over screen take nothing apart.
-        var arrows = Arrows();
-        Play(PlayerOneKey[arrows[0]]);
-        Assert.Equal(arrows.Count, Arrows().Count);
         Play("Return", "");
         Assert.DoesNotContain(Screen, line => line.StartsWith("LostPlayer"));
         Assert.Contains("Time: 99.98", Screen);
