@@ -52,19 +52,19 @@ public class PlayerOneController : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.W))
             {
-                DoTheJob("UpArrow", KeyCode.W);
+                HandleDirectionKey("UpArrow", KeyCode.W);
             }
             if (Input.GetKeyDown(KeyCode.S))
             {
-                DoTheJob("DownArrow", KeyCode.S);
+                HandleDirectionKey("DownArrow", KeyCode.S);
             }
             if (Input.GetKeyDown(KeyCode.D))
             {
-                DoTheJob("RightArrow", KeyCode.D);
+                HandleDirectionKey("RightArrow", KeyCode.D);
             }
             if (Input.GetKeyDown(KeyCode.A))
             {
-                DoTheJob("LeftArrow", KeyCode.A);
+                HandleDirectionKey("LeftArrow", KeyCode.A);
             }
 
             // Runs every frame while the list is empty, so it keeps resetting _spacePressed until
@@ -94,7 +94,7 @@ public class PlayerOneController : MonoBehaviour
         }
     }
 
-    private void DoTheJob(string tag, KeyCode keycode)
+    private void HandleDirectionKey(string tag, KeyCode keycode)
     {
         // Pressing a direction with no arrow of that tag left is a loss for player one.
         if (_spawnedArrowsList.Any(x => x.CompareTag(tag)))
@@ -102,9 +102,9 @@ public class PlayerOneController : MonoBehaviour
             GameController.PlayerOneInputs.Add(keycode);
             // Any arrow of that tag may be removed, so the order of the keys is what player one
             // chooses.
-            GameObject temp = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
-            Destroy(temp);
-            _spawnedArrowsList.Remove(temp);
+            GameObject arrow = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
+            Destroy(arrow);
+            _spawnedArrowsList.Remove(arrow);
             _lastSpriteNumber += 1;
             if (!_spawnedArrowsList.Any())
             {

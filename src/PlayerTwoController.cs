@@ -53,19 +53,19 @@ public class PlayerTwoController : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.UpArrow))
             {
-                DoTheJob("UpArrow", KeyCode.W);
+                HandleDirectionKey("UpArrow", KeyCode.W);
             }
             if (Input.GetKeyDown(KeyCode.DownArrow))
             {
-                DoTheJob("DownArrow", KeyCode.S);
+                HandleDirectionKey("DownArrow", KeyCode.S);
             }
             if (Input.GetKeyDown(KeyCode.RightArrow))
             {
-                DoTheJob("RightArrow", KeyCode.D);
+                HandleDirectionKey("RightArrow", KeyCode.D);
             }
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
-                DoTheJob("LeftArrow", KeyCode.A);
+                HandleDirectionKey("LeftArrow", KeyCode.A);
             }
 
             if (!_spawnedArrowsList.Any())
@@ -90,7 +90,7 @@ public class PlayerTwoController : MonoBehaviour
         }
     }
 
-    private void DoTheJob(string tag, KeyCode keycode)
+    private void HandleDirectionKey(string tag, KeyCode keycode)
     {
         // Only the first remaining expected key counts; any other key, or a key after the list is
         // empty, is a loss for player two.
@@ -99,12 +99,12 @@ public class PlayerTwoController : MonoBehaviour
             GameController.ExpectedInputs.RemoveAt(0);
             // Picks any clone with the tag; its position does not matter for the check, only the
             // key order.
-            GameObject temp = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
-            temp.transform.parent = PlayerTwoGameObject.transform;
-            Color color = temp.GetComponent<SpriteRenderer>().color;
+            GameObject arrow = _spawnedArrowsList.FirstOrDefault(x => x.CompareTag(tag));
+            arrow.transform.parent = PlayerTwoGameObject.transform;
+            Color color = arrow.GetComponent<SpriteRenderer>().color;
             // Full alpha marks the arrow as placed; pending clones show at 0.4 alpha.
-            temp.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1f);
-            _spawnedArrowsList.Remove(temp);
+            arrow.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1f);
+            _spawnedArrowsList.Remove(arrow);
             _lastSpriteNumber += 1;
             if (!_spawnedArrowsList.Any())
             {
