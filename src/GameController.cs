@@ -158,12 +158,10 @@ public class GameController : MonoBehaviour
 
     private void CreateExpectedList()
     {
-        // temp refers to the same list, so after Reverse both ExpectedInputs and PlayerOneInputs
-        // are the reversed list; player two's RemoveAt also empties PlayerOneInputs.
-        var temp = PlayerOneInputs;
+        // ExpectedInputs becomes the same reversed list as PlayerOneInputs, so player two's
+        // RemoveAt also empties PlayerOneInputs.
         PlayerOneInputs.Reverse();
         ExpectedInputs = PlayerOneInputs;
-        PlayerOneInputs = temp;
     }
 
     public void PassSpawnedArrowsToPlayerTwo(List<GameObject> spawnedArrows)
