@@ -141,41 +141,42 @@ public class PlayerOneController : MonoBehaviour
         // repeats until a slot with room is hit.
         while (number > 0)
         {
-            var (spawned, y) = (Random.value, PlayerOneGameObject.transform.position);
+            var randomValue = Random.value;
+            var playerPosition = PlayerOneGameObject.transform.position;
 
-            if (spawned < 0.25f && insertedUpArrow < 4)
+            if (randomValue < 0.25f && insertedUpArrow < 4)
             {
                 GameObject upArrow = Instantiate(PlayerOneUpArrowPrefab);
                 // Arrows stack outward one unit apart starting 5 units from the player, so arrows
                 // of the same direction do not overlap.
-                upArrow.transform.position = new Vector3(y.x, y.y + 5 + insertedUpArrow, 0f);
+                upArrow.transform.position = new Vector3(playerPosition.x, playerPosition.y + 5 + insertedUpArrow, 0f);
                 upArrow.transform.parent = PlayerOneGameObject.transform;
                 _spawnedArrowsList.Add(upArrow);
                 insertedUpArrow++;
                 number--;
             } 
-            else if (0.25f <= spawned && spawned < 0.5f && insertedDownArrow < 4)
+            else if (0.25f <= randomValue && randomValue < 0.5f && insertedDownArrow < 4)
             {
                 GameObject downArrow = Instantiate(PlayerOneDownArrowPrefab);
-                downArrow.transform.position = new Vector3(y.x, y.y - 5 - insertedDownArrow, 0f);
+                downArrow.transform.position = new Vector3(playerPosition.x, playerPosition.y - 5 - insertedDownArrow, 0f);
                 downArrow.transform.parent = PlayerOneGameObject.transform;
                 _spawnedArrowsList.Add(downArrow);
                 insertedDownArrow++;
                 number--;
             }
-            else if (0.5f <= spawned && spawned < 0.75f && insertedRightArrow < 4)
+            else if (0.5f <= randomValue && randomValue < 0.75f && insertedRightArrow < 4)
             {
                 GameObject rightArrow = Instantiate(PlayerOneRightArrowPrefab);
-                rightArrow.transform.position = new Vector3(y.x+5 + insertedRightArrow, y.y, 0f);
+                rightArrow.transform.position = new Vector3(playerPosition.x+5 + insertedRightArrow, playerPosition.y, 0f);
                 rightArrow.transform.parent = PlayerOneGameObject.transform;
                 _spawnedArrowsList.Add(rightArrow);
                 insertedRightArrow++;
                 number--;
             }
-            else if (0.75 <= spawned && insertedLeftArrow < 4)
+            else if (0.75f <= randomValue && insertedLeftArrow < 4)
             {
                 GameObject leftArrow = Instantiate(PlayerOneLeftArrowPrefab);
-                leftArrow.transform.position = new Vector3(y.x-5 - insertedLeftArrow, y.y, 0f);
+                leftArrow.transform.position = new Vector3(playerPosition.x-5 - insertedLeftArrow, playerPosition.y, 0f);
                 leftArrow.transform.parent = PlayerOneGameObject.transform;
                 _spawnedArrowsList.Add(leftArrow);
                 insertedLeftArrow++;
